@@ -1,5 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using Endpoint_Support_Tool.Helpers;
 using Endpoint_Support_Tool.ViewModels;
 using Endpoint_Support_Tool.Views.Pages;
 using Endpoint_Support_Tool.Views.Windows;
@@ -31,6 +32,8 @@ namespace Endpoint_Support_Tool.ViewModels
 {
 	public partial class UsersViewModel : ObservableObject, INavigationAware
 	{
+		public List<string> Users { get; } = ADHelper.GetADUsers() ?? new List<string>();
+
 		[ObservableProperty]
 		private int _counter = 0;
 
@@ -262,9 +265,9 @@ namespace Endpoint_Support_Tool.Helpers
 		public static string GetDateTime()
 		{
 			var DateObj = DateTime.Now;
-			// "/" is replaced by the current culture's date separator, and minutes are followed
-			// directly by milliseconds with no seconds field.
-			string dt = DateObj.ToString("MM/dd/yyyy HH:mm.fff");
+			// "/" is replaced by the current culture's date separator; the time has hours, minutes,
+			// seconds and milliseconds.
+			string dt = DateObj.ToString("MM/dd/yyyy HH:mm:ss.fff");
 			return (dt);
 		}
 
@@ -309,8 +312,10 @@ namespace Endpoint_Support_Tool.Helpers
 			string parameterString = parameter as string;
 			if (parameterString == null)
 				throw new ArgumentException("ExceptionEnumToBooleanConverterParameterMustBeAnEnumName");
-			// The bound value is ignored, and the ThemeType named by the parameter is always
-			// returned.
+			// An unchecked button changes nothing; a checked one returns the ThemeType named by the
+			// parameter.
+			if (value is false)
+				return Binding.DoNothing;
 			return Enum.Parse(typeof(Wpf.Ui.Appearance.ThemeType), parameterString);
 		}
 	}
@@ -460,9 +465,17 @@ namespace Endpoint_Support_Tool.Helpers
                 ErrorMessage = ((PSDataCollection<ErrorRecord>)sender)[e.Index].ToString();
             };
 
-            IAsyncResult AsyncObj = ps.BeginInvoke<PSObject, PSObject>(null, Collect);
+            try
+            {
+                IAsyncResult AsyncObj = ps.BeginInvoke<PSObject, PSObject>(null, Collect);
 
-            ps.EndInvoke(AsyncObj);
+                ps.EndInvoke(AsyncObj);
+            }
+            catch (Exception ex)
+            {
+                // A script that doesn't parse or throws comes back as its error text.
+                ErrorMessage = ex.Message;
+            }
 
             StringBuilder sb = new StringBuilder();
 
@@ -500,9 +513,17 @@ namespace Endpoint_Support_Tool.Helpers
                 ErrorMessage = ((PSDataCollection<ErrorRecord>)sender)[e.Index].ToString();
             };
 
-            IAsyncResult Async = ps.BeginInvoke<PSObject, PSObject>(null, Collect);
+            try
+            {
+                IAsyncResult Async = ps.BeginInvoke<PSObject, PSObject>(null, Collect);
 
-            ps.EndInvoke(Async);
+                ps.EndInvoke(Async);
+            }
+            catch (Exception ex)
+            {
+                // A script that doesn't parse or throws comes back as its error text.
+                ErrorMessage = ex.Message;
+            }
 
             StringBuilder sb = new StringBuilder();
 
