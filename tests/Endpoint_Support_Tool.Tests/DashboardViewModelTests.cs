@@ -29,8 +29,7 @@ namespace Endpoint_Support_Tool.Tests
 		[Fact]
 		public void ListsTheDummyComputers()
 		{
-			Assert.Equal(400, _viewModel.Computers.Count);
-			Assert.Equal("DummyDesktop-100", _viewModel.Computers[0]);
+			Assert.Equal(Enumerable.Range(100, 400).Select(number => "DummyDesktop-" + number), _viewModel.Computers);
 		}
 
 		[Fact]

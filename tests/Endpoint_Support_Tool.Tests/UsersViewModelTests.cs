@@ -1,4 +1,5 @@
 using Endpoint_Support_Tool.ViewModels;
+using System.Linq;
 using Xunit;
 
 namespace Endpoint_Support_Tool.Tests
@@ -10,9 +11,7 @@ namespace Endpoint_Support_Tool.Tests
 		{
 			var viewModel = new UsersViewModel();
 
-			Assert.Equal(400, viewModel.Users.Count);
-			Assert.Equal("Dummy_User100", viewModel.Users[0]);
-			Assert.Equal("Dummy_User499", viewModel.Users[399]);
+			Assert.Equal(Enumerable.Range(100, 400).Select(number => "Dummy_User" + number), viewModel.Users);
 
 			viewModel.CounterIncrementCommand.Execute(null);
 			viewModel.CounterIncrementCommand.Execute(null);
