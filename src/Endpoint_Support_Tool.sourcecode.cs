@@ -159,7 +159,7 @@ namespace Endpoint_Support_Tool.Helpers
 				var Domain = IPGlobalProperties.GetIPGlobalProperties().DomainName.ToString();
 				string[] DomainParts = Domain.Split('.');
 				DirectoryEntry dirEntry = new DirectoryEntry(Domain);
-				dirEntry.Path = "LDAP://DC=" + DomainParts[0] + ",DC=" + DomainParts[1];
+				dirEntry.Path = "LDAP://DC=" + string.Join(",DC=", DomainParts);
 
 				dirEntry.AuthenticationType = AuthenticationTypes.Secure;
 
@@ -177,11 +177,11 @@ namespace Endpoint_Support_Tool.Helpers
             {
                 if (IsInDomain())
 				{
-                    DirectoryEntry dirEntry = ADConnection();
+                    using DirectoryEntry dirEntry = ADConnection();
 
-                    DirectorySearcher ADSearch = new DirectorySearcher(dirEntry, "(&(objectCategory=computer))");
+                    using DirectorySearcher ADSearch = new DirectorySearcher(dirEntry, "(&(objectCategory=computer))");
                     ADSearch.PropertiesToLoad.Add("cn");
-                    SearchResultCollection AllComputerObj = ADSearch.FindAll();
+                    using SearchResultCollection AllComputerObj = ADSearch.FindAll();
 
                     List<string> ComputerList = new List<string>();
 
@@ -222,14 +222,14 @@ namespace Endpoint_Support_Tool.Helpers
             {
                 if (IsInDomain())
 				{
-                    DirectoryEntry dirEntry = ADConnection();
+                    using DirectoryEntry dirEntry = ADConnection();
 
                     // The OID is the LDAP bitwise-AND matching rule, so this filter keeps person
                     // user objects whose userAccountControl does not have the disabled-account bit
                     // (2) set.
-                    DirectorySearcher ADSearch = new DirectorySearcher(dirEntry, "(&(objectCategory=person)(objectClass=user)(!userAccountControl:1.2.840.113556.1.4.803:=2))");
+                    using DirectorySearcher ADSearch = new DirectorySearcher(dirEntry, "(&(objectCategory=person)(objectClass=user)(!userAccountControl:1.2.840.113556.1.4.803:=2))");
                     ADSearch.PropertiesToLoad.Add("samAccountName");
-                    SearchResultCollection AllComputerObj = ADSearch.FindAll();
+                    using SearchResultCollection AllComputerObj = ADSearch.FindAll();
 
                     List<string> ComputerList = new List<string>();
 
@@ -273,7 +273,7 @@ namespace Endpoint_Support_Tool.Helpers
 
 		public static async Task<bool> FileServicesOnline(string Computer)
 		{
-            TcpClient tcpClient = new TcpClient();
+            using TcpClient tcpClient = new TcpClient();
 
             try
             {
@@ -345,23 +345,26 @@ namespace Endpoint_Support_Tool.Helpers
             try
             {
                 string UserName = "RemoteMachineName";
-                string PackageLocation = @"C:\Users\Public\Documents\DeploymetnCache\" + Package + Arguments;
+                string PackageLocation = @"C:\Users\Public\Documents\DeploymentCache\" + Package;
                 ConnectionOptions Conn = new ConnectionOptions();
 
 
 
                 ManagementScope Scope = new ManagementScope("\\\\" + Computer + "\\root\\cimv2", Conn);
-                string Query = "SELECT * FROM Win32_Product WHERE Name='TightVNC'";
+                // The query returns the Win32_Product class itself, whose static Install method
+                // installs the package.
+                string Query = "SELECT * FROM meta_class WHERE __CLASS='Win32_Product'";
                 ObjectQuery MSIObjQry = new ObjectQuery(Query);
                 ManagementObjectSearcher Search = new ManagementObjectSearcher(Scope, MSIObjQry);
                 ManagementObjectCollection Collection = Search.Get();
+                string Result = "FAILED";
 
                 foreach (ManagementObject MSIObj in Collection)
                 {
-                    MSIObj.InvokeMethod("Install", new object[] { PackageLocation });
+                    Result = MSIObj.InvokeMethod("Install", new object[] { PackageLocation, Arguments }).ToString() == "0" ? "Success" : "FAILED";
                 }
 
-                return "Success";
+                return Result;
             }
             catch
             {
@@ -458,12 +461,13 @@ namespace Endpoint_Support_Tool.Helpers
 
             PSDataCollection<PSObject> Collect = new PSDataCollection<PSObject>();
 
-            ps.Streams.Error.DataAdded += delegate (object sender, DataAddedEventArgs e)
+            EventHandler<DataAddedEventArgs> OnError = delegate (object sender, DataAddedEventArgs e)
             {
                 // Each new error record replaces the previous one, so only the last error written
                 // is returned.
                 ErrorMessage = ((PSDataCollection<ErrorRecord>)sender)[e.Index].ToString();
             };
+            ps.Streams.Error.DataAdded += OnError;
 
             try
             {
@@ -486,8 +490,9 @@ namespace Endpoint_Support_Tool.Helpers
 
             // The PowerShell instance is static and shared by every call, so the pipeline is
             // cleared here so that the next call starts empty instead of running after this
-            // command.
+            // command, and this call's error handler is removed from the shared stream.
             ps.Commands.Clear();
+            ps.Streams.Error.DataAdded -= OnError;
 
             // Any error text takes precedence over output, even when the script also produced
             // output.
@@ -508,10 +513,11 @@ namespace Endpoint_Support_Tool.Helpers
 
             PSDataCollection<PSObject> Collect = new PSDataCollection<PSObject>();
 
-            ps.Streams.Error.DataAdded += delegate (object sender, DataAddedEventArgs e)
+            EventHandler<DataAddedEventArgs> OnError = delegate (object sender, DataAddedEventArgs e)
             {
                 ErrorMessage = ((PSDataCollection<ErrorRecord>)sender)[e.Index].ToString();
             };
+            ps.Streams.Error.DataAdded += OnError;
 
             try
             {
@@ -533,6 +539,7 @@ namespace Endpoint_Support_Tool.Helpers
             }
 
             ps.Commands.Clear();
+            ps.Streams.Error.DataAdded -= OnError;
 
             return (!string.IsNullOrEmpty(ErrorMessage) ? ErrorMessage : sb.ToString().Trim());
         }
