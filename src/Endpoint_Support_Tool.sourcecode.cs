@@ -196,17 +196,17 @@ namespace Endpoint_Support_Tool.Helpers
                     return ComputerList;
                 }
 
-                List<string> DummtComputerList = new List<string>();
+                List<string> DummyComputerList = new List<string>();
 
                 // This loop yields 400 names, 100 through 499. Every suffix has three digits, so
                 // sorting them as text matches numeric order.
                 for (int ind = 100; ind < 500; ind++)
                 {
-                    DummtComputerList.Add("DummyDesktop-" + ind.ToString());
+                    DummyComputerList.Add("DummyDesktop-" + ind.ToString());
                 }
 
-                DummtComputerList.Sort();
-                return DummtComputerList;
+                DummyComputerList.Sort();
+                return DummyComputerList;
 
             }
             catch
@@ -229,20 +229,20 @@ namespace Endpoint_Support_Tool.Helpers
                     // (2) set.
                     using DirectorySearcher ADSearch = new DirectorySearcher(dirEntry, "(&(objectCategory=person)(objectClass=user)(!userAccountControl:1.2.840.113556.1.4.803:=2))");
                     ADSearch.PropertiesToLoad.Add("samAccountName");
-                    using SearchResultCollection AllComputerObj = ADSearch.FindAll();
+                    using SearchResultCollection AllUserObj = ADSearch.FindAll();
 
-                    List<string> ComputerList = new List<string>();
+                    List<string> UserList = new List<string>();
 
-                    foreach (SearchResult ADComputer in AllComputerObj)
+                    foreach (SearchResult ADUser in AllUserObj)
                     {
-                        if (ADComputer.Properties["samAccountName"].Count > 0)
+                        if (ADUser.Properties["samAccountName"].Count > 0)
                         {
-                            ComputerList.Add(ADComputer.Properties["samAccountName"][0].ToString());
+                            UserList.Add(ADUser.Properties["samAccountName"][0].ToString());
                         }
                     }
-                    ComputerList.Sort();
+                    UserList.Sort();
 
-                    return ComputerList;
+                    return UserList;
                 }
 
                 List<string> DummyUsersList = new List<string>();
@@ -326,13 +326,13 @@ namespace Endpoint_Support_Tool.Helpers
 	{
 		public static bool RemoteShell(string ComputerName)
 		{
-			var pwsv = new Process();
+			var ShellProcess = new Process();
 
-			pwsv.StartInfo.FileName = "Powershell.exe";
+			ShellProcess.StartInfo.FileName = "Powershell.exe";
 			// The same quote doubling keeps the computer name a single literal for
 			// Enter-PSSession. -NoExit keeps the console open after the session command runs.
-			pwsv.StartInfo.Arguments = string.Format(@"-NoExit Enter-PSSession -ComputerName '{0}'", (ComputerName ?? string.Empty).Replace("'", "''"));
-			pwsv.Start();
+			ShellProcess.StartInfo.Arguments = string.Format(@"-NoExit Enter-PSSession -ComputerName '{0}'", (ComputerName ?? string.Empty).Replace("'", "''"));
+			ShellProcess.Start();
 			// Start throws if Powershell.exe cannot be started, so reaching this line means the
 			// process was launched. The remote session may still fail inside that console.
 			return true;
