@@ -143,7 +143,7 @@ namespace Endpoint_Support_Tool.Helpers
 			{
                 // GetComputerDomain throws when the machine is not joined to a domain, and that
                 // throw is the only signal used here.
-                var domain = Domain.GetComputerDomain();
+                Domain.GetComputerDomain();
                 return true;
             }
             catch
@@ -156,7 +156,7 @@ namespace Endpoint_Support_Tool.Helpers
 		{
 			try
 			{
-				var Domain = IPGlobalProperties.GetIPGlobalProperties().DomainName.ToString();
+				var Domain = IPGlobalProperties.GetIPGlobalProperties().DomainName;
 				string[] DomainParts = Domain.Split('.');
 				DirectoryEntry dirEntry = new DirectoryEntry(Domain);
 				dirEntry.Path = "LDAP://DC=" + string.Join(",DC=", DomainParts);
@@ -264,11 +264,9 @@ namespace Endpoint_Support_Tool.Helpers
 
 		public static string GetDateTime()
 		{
-			var DateObj = DateTime.Now;
 			// "/" is replaced by the current culture's date separator; the time has hours, minutes,
 			// seconds and milliseconds.
-			string dt = DateObj.ToString("MM/dd/yyyy HH:mm:ss.fff");
-			return (dt);
+			return DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss.fff");
 		}
 
 		public static async Task<bool> FileServicesOnline(string Computer)
@@ -329,7 +327,7 @@ namespace Endpoint_Support_Tool.Helpers
 			var ShellProcess = new Process();
 
 			ShellProcess.StartInfo.FileName = "Powershell.exe";
-			// The same quote doubling keeps the computer name a single literal for
+			// Doubling single quotes keeps the computer name a single literal for
 			// Enter-PSSession. -NoExit keeps the console open after the session command runs.
 			ShellProcess.StartInfo.Arguments = string.Format(@"-NoExit Enter-PSSession -ComputerName '{0}'", (ComputerName ?? string.Empty).Replace("'", "''"));
 			ShellProcess.Start();
@@ -344,7 +342,6 @@ namespace Endpoint_Support_Tool.Helpers
         {
             try
             {
-                string UserName = "RemoteMachineName";
                 string PackageLocation = @"C:\Users\Public\Documents\DeploymentCache\" + Package;
                 ConnectionOptions Conn = new ConnectionOptions();
 
@@ -374,8 +371,6 @@ namespace Endpoint_Support_Tool.Helpers
 
         public static string LocalInstaller(string machine, string msi, string commandline)
 		{
-			ConnectionOptions cnOpts = new ConnectionOptions();
-
 			try
 			{
 				// Connect to the remote machine
@@ -452,7 +447,6 @@ namespace Endpoint_Support_Tool.Helpers
         public static string Command(string Script)
         {
             string ErrorMessage = string.Empty;
-            string Output = string.Empty;
 
             ps.AddScript(Script);
             // Out-String makes the pipeline return formatted text rather than raw objects, so each
@@ -502,7 +496,6 @@ namespace Endpoint_Support_Tool.Helpers
         public static string RemoteCommand(string ComputerName, string Script)
         {
             string ErrorMessage = string.Empty;
-            string Output = string.Empty;
             // Single quotes are doubled so the name stays one PowerShell single-quoted literal,
             // and null becomes ''. Script goes into the script block unchanged, so it must be
             // valid PowerShell by itself.
